@@ -476,11 +476,11 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 				if (-1 != cbxBackOfficeEntity.SelectedIndex)
 				{
 					boReportletGroups	= new ArrayList();
-					foreach(ReportletBase reportlet in ((EntityBase)boEntities[cbxBackOfficeEntity.SelectedIndex]).Reportlets)
+					foreach(ReportletBase reportletGroup in ((EntityBase)boEntities[cbxBackOfficeEntity.SelectedIndex]).Reportlets)
 					{
-						boReportletGroups.Add(reportlet);
-						index		= cbxBackOfficeReportletGroup.Items.Add(reportlet.DisplayName);
-						if (config.BackOfficeReportletGroupName == reportlet.Name)
+						boReportletGroups.Add(reportletGroup);
+						index		= cbxBackOfficeReportletGroup.Items.Add(reportletGroup.DisplayName);
+						if (config.BackOfficeReportletGroupName == reportletGroup.Name)
 						{
 							cbxBackOfficeReportletGroup.SelectedIndex			= index;
 						}
