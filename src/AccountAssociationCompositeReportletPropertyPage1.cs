@@ -128,7 +128,7 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 		/// </summary>
 		private void OnValidate(object sender, EventArgs e)
 		{
-			ValidateEventArgs a	= (ValidateEventArgs)e;
+			ValidateEventArgs args	= (ValidateEventArgs)e;
 			string message;
 			bool isValid;
 
@@ -140,7 +140,7 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 
 			if (!isComplete)
 			{
-				a.Valid = false;
+				args.Valid = false;
 				MessageBox.Show(this, "Please check configuration settings.", "Composite Reportlet Configuration");
 			}
 			else
@@ -153,15 +153,13 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 				
 				isValid				= reportlet.ValidateContextObjects(config, out message);
 
-				isComplete			= isValid;
-
-				if (isComplete)
+				if (isValid)
 				{
-					a.Valid			= true;
+					args.Valid			= true;
 				}
 				else
 				{
-					a.Valid			= false;
+					args.Valid			= false;
 					MessageBox.Show(this, message, "Composite Reportlet Configuration");
 				}
 			}			
