@@ -267,21 +267,19 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 
 		private Identity MapToBackOfficeId(Identity accountId)
 		{
-			AccountAssociations data = AccountAssociations;
-			AccountAssociationQueries queries = AccountAssociationQueries;
 			AccountAssociationDocument association;
 
 			// Only the first association row returned is used; any further backOffice links for
 			// the same account are ignored. No row means the account has no link, and null is
 			// returned.
-			IteratorBase iterator = queries.ListReferencedFromAccountForBackOffice(accountId, config.BackOfficeApplicationName);
+			IteratorBase iterator = AccountAssociationQueries.ListReferencedFromAccountForBackOffice(accountId, config.BackOfficeApplicationName);
 			if (!iterator.Read())
 			{
 				return null;
 			}
 
-			Identity p = iterator.Identity;
-			association = (AccountAssociationDocument) data.GetDocument(p);
+			Identity associationId = iterator.Identity;
+			association = (AccountAssociationDocument) AccountAssociations.GetDocument(associationId);
 
 			// The provider is resolved from the application and identity names stored on the
 			// association itself, not from config, so the returned Identity carries the provider
