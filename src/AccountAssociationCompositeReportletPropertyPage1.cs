@@ -42,8 +42,8 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.GroupBox grpTokens;
-		private System.Windows.Forms.GroupBox grpSettings;
+		private System.Windows.Forms.GroupBox grpBackOffice;
+		private System.Windows.Forms.GroupBox grpFrontOffice;
 		private System.Windows.Forms.Label lblDescription;
 		private System.Windows.Forms.ComboBox cbxBackOfficeEntity;
 		private System.Windows.Forms.Label label4;
@@ -195,14 +195,14 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 			this.label3 = new System.Windows.Forms.Label();
 			this.cbxBackOfficeEntity = new System.Windows.Forms.ComboBox();
 			this.lblDescription = new System.Windows.Forms.Label();
-			this.grpTokens = new System.Windows.Forms.GroupBox();
+			this.grpBackOffice = new System.Windows.Forms.GroupBox();
 			this.label5 = new System.Windows.Forms.Label();
 			this.cbxBackOfficeReportlet = new System.Windows.Forms.ComboBox();
 			this.label4 = new System.Windows.Forms.Label();
 			this.cbxBackOfficeReportletGroup = new System.Windows.Forms.ComboBox();
-			this.grpSettings = new System.Windows.Forms.GroupBox();
-			this.grpTokens.SuspendLayout();
-			this.grpSettings.SuspendLayout();
+			this.grpFrontOffice = new System.Windows.Forms.GroupBox();
+			this.grpBackOffice.SuspendLayout();
+			this.grpFrontOffice.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// cbxFrontOfficeApplicationName
@@ -272,23 +272,23 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 			this.lblDescription.Text = "Please select the front office application and the associated back office reportl" +
 				"et which  should be retrieved.";
 			// 
-			// grpTokens
+			// grpBackOffice
 			// 
-			this.grpTokens.Controls.Add(this.label5);
-			this.grpTokens.Controls.Add(this.cbxBackOfficeReportlet);
-			this.grpTokens.Controls.Add(this.label4);
-			this.grpTokens.Controls.Add(this.cbxBackOfficeReportletGroup);
-			this.grpTokens.Controls.Add(this.cbxBackOfficeApplicationName);
-			this.grpTokens.Controls.Add(this.label2);
-			this.grpTokens.Controls.Add(this.label3);
-			this.grpTokens.Controls.Add(this.cbxBackOfficeEntity);
-			this.grpTokens.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.grpTokens.Location = new System.Drawing.Point(8, 136);
-			this.grpTokens.Name = "grpTokens";
-			this.grpTokens.Size = new System.Drawing.Size(304, 152);
-			this.grpTokens.TabIndex = 13;
-			this.grpTokens.TabStop = false;
-			this.grpTokens.Text = "Back Office";
+			this.grpBackOffice.Controls.Add(this.label5);
+			this.grpBackOffice.Controls.Add(this.cbxBackOfficeReportlet);
+			this.grpBackOffice.Controls.Add(this.label4);
+			this.grpBackOffice.Controls.Add(this.cbxBackOfficeReportletGroup);
+			this.grpBackOffice.Controls.Add(this.cbxBackOfficeApplicationName);
+			this.grpBackOffice.Controls.Add(this.label2);
+			this.grpBackOffice.Controls.Add(this.label3);
+			this.grpBackOffice.Controls.Add(this.cbxBackOfficeEntity);
+			this.grpBackOffice.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.grpBackOffice.Location = new System.Drawing.Point(8, 136);
+			this.grpBackOffice.Name = "grpBackOffice";
+			this.grpBackOffice.Size = new System.Drawing.Size(304, 152);
+			this.grpBackOffice.TabIndex = 13;
+			this.grpBackOffice.TabStop = false;
+			this.grpBackOffice.Text = "Back Office";
 			// 
 			// label5
 			// 
@@ -328,27 +328,27 @@ namespace BackOfficeFrontOfficeCompositeReportlets
 			this.cbxBackOfficeReportletGroup.TabIndex = 9;
 			this.cbxBackOfficeReportletGroup.SelectedIndexChanged += new System.EventHandler(this.cbxBackOfficeReportletGroup_SelectedIndexChanged);
 			// 
-			// grpSettings
+			// grpFrontOffice
 			// 
-			this.grpSettings.Controls.Add(this.label1);
-			this.grpSettings.Controls.Add(this.cbxFrontOfficeApplicationName);
-			this.grpSettings.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.grpSettings.Location = new System.Drawing.Point(8, 72);
-			this.grpSettings.Name = "grpSettings";
-			this.grpSettings.Size = new System.Drawing.Size(304, 56);
-			this.grpSettings.TabIndex = 14;
-			this.grpSettings.TabStop = false;
-			this.grpSettings.Text = "Front Office";
+			this.grpFrontOffice.Controls.Add(this.label1);
+			this.grpFrontOffice.Controls.Add(this.cbxFrontOfficeApplicationName);
+			this.grpFrontOffice.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.grpFrontOffice.Location = new System.Drawing.Point(8, 72);
+			this.grpFrontOffice.Name = "grpFrontOffice";
+			this.grpFrontOffice.Size = new System.Drawing.Size(304, 56);
+			this.grpFrontOffice.TabIndex = 14;
+			this.grpFrontOffice.TabStop = false;
+			this.grpFrontOffice.Text = "Front Office";
 			// 
 			// AccountAssociationCompositeReportletPropertyPage1
 			// 
-			this.Controls.Add(this.grpSettings);
-			this.Controls.Add(this.grpTokens);
+			this.Controls.Add(this.grpFrontOffice);
+			this.Controls.Add(this.grpBackOffice);
 			this.Controls.Add(this.lblDescription);
 			this.Name = "AccountAssociationCompositeReportletPropertyPage1";
 			this.Size = new System.Drawing.Size(330, 353);
-			this.grpTokens.ResumeLayout(false);
-			this.grpSettings.ResumeLayout(false);
+			this.grpBackOffice.ResumeLayout(false);
+			this.grpFrontOffice.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}
